@@ -88,6 +88,43 @@ public class AsyncControl
 		return result;
 	}
 
+	public static void SetBackColor(
+		object obj,
+		int color)
+	{
+		// The colour comes as a 32-bit ARGB int, the form GetBackColor returns.
+		if (((Control)obj).InvokeRequired)
+		{
+			((Control)obj).Invoke(new SetBackColorDelegate(AsyncControl.SetBackColor), new object[2]
+			{
+				obj,
+				color
+			});
+		}
+		else
+		{
+			((Control)obj).BackColor = Color.FromArgb(color);
+		}
+	}
+
+	public static void SetForeColor(
+		object obj,
+		int color)
+	{
+		if (((Control)obj).InvokeRequired)
+		{
+			((Control)obj).Invoke(new SetForeColorDelegate(AsyncControl.SetForeColor), new object[2]
+			{
+				obj,
+				color
+			});
+		}
+		else
+		{
+			((Control)obj).ForeColor = Color.FromArgb(color);
+		}
+	}
+
 	public static void SetWidth(
 		object obj,
 		int width)

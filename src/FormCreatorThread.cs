@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Windows.Forms;
 
 /// <summary>
 /// Holds the settings a form-creating thread needs: whether the form is modal, a source value, and
@@ -42,6 +43,40 @@ internal class FormCreatorThread
 		Icon result = Icon.FromHandle(hIcon);
 		DestroyIcon(result.Handle);
 		return result;
+	}
+
+	/// <summary>
+	/// The form's thread: creates the form, signals the waiting host, then runs the form's message
+	/// loop until the form ends. An exception that ends the loop is kept for _GetErr.
+	/// </summary>
+	public void Run()
+	{
+		try
+		{
+			_form = new AsyncForm();
+			_form.SetELHandle(m_dwSource);
+			_form.Icon = LoadIconFromResource();
+		}
+		finally
+		{
+			m_hEventWait.Set();
+		}
+
+		try
+		{
+			if (m_bModal)
+			{
+				_form.ShowDialog();
+			}
+			else
+			{
+				Application.Run(_form);
+			}
+		}
+		catch (Exception exception)
+		{
+			_form.SetException(exception);
+		}
 	}
 
 	public AsyncForm GetForm()

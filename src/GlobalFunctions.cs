@@ -36,11 +36,13 @@ internal partial class GlobalFunctions
 	[FixedAddressValueType]
 	internal static uint __exit_list_size_app_domain;
 
+	// The exit lists' slots are typed void** (each holds a delegate*<void>): Mono cannot compile a
+	// pointer to a function pointer type.
 	[FixedAddressValueType]
-	internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+	internal static unsafe void** __onexitbegin_app_domain;
 
 	[FixedAddressValueType]
-	internal static unsafe delegate*<void>* __onexitend_app_domain;
+	internal static unsafe void** __onexitend_app_domain;
 
 	[FixedAddressValueType]
 	internal static unsafe void* LockHandle;
@@ -66,6 +68,7 @@ internal partial class GlobalFunctions
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	public static extern unsafe void* EncodePointer(void* Ptr);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.o* ConstructString(ATL.o* str);
@@ -99,10 +102,12 @@ internal partial class GlobalFunctions
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.o* ConstructString(ATL.o* str, ATL.o* source);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DestroyString(ATL.o* str);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe ATL.o* AssignString(ATL.o* str, sbyte* source);
@@ -111,6 +116,7 @@ internal partial class GlobalFunctions
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void UnPack(int* first, int* second, int* third, int* fourth, int count);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe sbyte* GetStringBuffer(ATL.q* str);
@@ -175,10 +181,12 @@ internal partial class GlobalFunctions
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void* @new(uint _Size);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe uint ArchiveRead(CArchive* ar, void* buffer, uint count);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ArchiveWrite(CArchive* ar, void* buffer, uint count);
@@ -191,6 +199,7 @@ internal partial class GlobalFunctions
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ArchiveWriteCount(CArchive* ar, uint count);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void AfxThrowInvalidArgException();
@@ -199,14 +208,17 @@ internal partial class GlobalFunctions
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ArchiveSerializeStrings(CArchive* ar, ATL.o* elements, int count);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void delete(void* pointer);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe CPlex* PlexCreate(CPlex** head, uint max, uint elementSize);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void PlexFreeDataChain(CPlex* plex);
@@ -215,22 +227,27 @@ internal partial class GlobalFunctions
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void FreeBlock(void* pointer);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void AfxThrowArchiveException(int cause, sbyte* fileName);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int InternalDllMain(HINSTANCE__* hInstance, uint reason, void* reserved);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int AfxIsModuleDll();
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe HINSTANCE__* AfxGetInstanceHandleHelper();
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int RawDllMain(HINSTANCE__* hInstance, uint reason, void* reserved);
@@ -248,6 +265,7 @@ internal partial class GlobalFunctions
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void __security_init_cookie();
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void _cexit();
@@ -269,10 +287,12 @@ internal partial class GlobalFunctions
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void _CxxThrowException(void* pExceptionObject, _s__ThrowInfo* pThrowInfo);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void EnterNativeLock(int kind);
 
+	[DllImport("mfcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void LeaveNativeLock(int kind);
@@ -575,9 +595,9 @@ internal partial class GlobalFunctions
 
 	internal unsafe static ArrayList _BuildControlList(bm* pControls)
 	{
-		// Reads the list head at offset 4 of the native list object. Each node holds its next
-		// pointer at offset 0 and its payload at offset 8.
-		__POSITION* pos = *(__POSITION**)((nint)pControls + 4);
+		// Reads the list head, the second pointer-sized field of the native list object. Each
+		// node holds its next pointer first, its previous pointer second and its payload third.
+		__POSITION* pos = *(__POSITION**)((nint)pControls + sizeof(void*));
 		ArrayList buildList = new ArrayList();
 		if (null != pos)
 		{
@@ -587,12 +607,29 @@ internal partial class GlobalFunctions
 				pos = *(__POSITION**)pos; // + 0, pointer of next CNode
 				// The payload is a GlobalHandle value, so this resolves it back to the managed
 				// control.
-				buildList.Add(GlobalHandle.@get(*(void**)((nint)node + 8)));
+				buildList.Add(GlobalHandle.@get(*(void**)((nint)node + 2 * sizeof(void*))));
 			}
 			while (null != pos);
 		}
 
 		return buildList;
+	}
+
+	/// <summary>
+	/// Starts a form on a thread of its own, waits until the form exists, and returns its handle.
+	/// </summary>
+	internal unsafe static void* _DN_ELForm_Create([MarshalAs(UnmanagedType.U1)] bool bModal, uint Source)
+	{
+		EventWaitHandle created = new EventWaitHandle(false, EventResetMode.ManualReset);
+		FormCreatorThread creator = new FormCreatorThread(bModal, Source, created);
+		Thread thread = new Thread(creator.Run);
+		// A background thread, so an open form does not keep the process alive once the host is done.
+		thread.IsBackground = true;
+		thread.SetApartmentState(ApartmentState.STA);
+		thread.Start();
+		created.WaitOne();
+		created.Close();
+		return GlobalHandle.@set(creator.GetForm());
 	}
 
 	internal unsafe static void _DN_ELForm_Close(void* pDotNetHandle)
@@ -903,9 +940,9 @@ internal partial class GlobalFunctions
 
 	internal unsafe static void _AddColumns(void* Source, bo* List)
 	{
-		// Nodes are walked head to tail, and each payload at offset 8 is a char pointer used as a
-		// column title.
-		__POSITION* pos = *(__POSITION**)((nint)List + 4);
+		// Nodes are walked head to tail, and each payload (the node's third pointer-sized field) is
+		// a char pointer used as a column title.
+		__POSITION* pos = *(__POSITION**)((nint)List + sizeof(void*));
 		AsyncListView lv = (AsyncListView)GlobalHandle.@get(Source);
 		if (null != pos)
 		{
@@ -913,7 +950,7 @@ internal partial class GlobalFunctions
 			{
 				__POSITION* node = pos;
 				pos = *(__POSITION**)pos;
-				sbyte* columnText = *(sbyte**)((nint)node + 8);
+				sbyte* columnText = *(sbyte**)((nint)node + 2 * sizeof(void*));
 				lv.AddColumns(new string(columnText));
 			}
 			while (null != pos);
@@ -922,7 +959,7 @@ internal partial class GlobalFunctions
 
 	internal unsafe static void* _AddRow(void* Source, bn* ItemList)
 	{
-		__POSITION* pos = *(__POSITION**)((nint)ItemList + 4);
+		__POSITION* pos = *(__POSITION**)((nint)ItemList + sizeof(void*));
 		AsyncListView lv = (AsyncListView)GlobalHandle.@get(Source);
 		List<string> list = new List<string>();
 		if (null != pos)
@@ -931,9 +968,9 @@ internal partial class GlobalFunctions
 			{
 				__POSITION* node = pos;
 				pos = *(__POSITION**)pos;
-				// The payload at offset 8 is a native string object, so its buffer is fetched
-				// before the managed copy is made.
-				string item = new string(GetStringBuffer((ATL.q*)((nint)node + 8)));
+				// The payload is a native string object, so its buffer is fetched before the
+				// managed copy is made.
+				string item = new string(GetStringBuffer((ATL.q*)((nint)node + 2 * sizeof(void*))));
 				list.Add(item);
 			}
 			while (null != pos);
@@ -1029,7 +1066,7 @@ internal partial class GlobalFunctions
 	{
 		// This loop only walks the nodes and frees nothing per node. The storage is released all
 		// at once by PlexFreeDataChain below.
-		bm.CNode* ptr = *(bm.CNode**)((nint)a + 4);
+		bm.CNode* ptr = *(bm.CNode**)((nint)a + sizeof(void*));
 		if (null != ptr)
 		{
 			do
@@ -1039,42 +1076,43 @@ internal partial class GlobalFunctions
 			while (null != ptr);
 		}
 
-		*(int*)((nint)a + 12) = 0;
-		*(int*)((nint)a + 16) = 0;
-		*(int*)((nint)a + 8) = 0;
-		*(int*)((nint)a + 4) = 0;
-		// Offsets 4, 8, 12 and 16 are zeroed first and the block chain at offset 20 is freed last.
-		// The block pointer is then cleared so that a second call does not free it again.
-		PlexFreeDataChain(*(CPlex**)((nint)a + 20));
-		*(int*)((nint)a + 20) = 0;
+		*(nint*)((nint)a + 3 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + 4 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + 2 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + sizeof(void*)) = 0;
+		// The count, free list, tail and head (fields 3, 4, 2 and 1, each pointer-sized) are zeroed
+		// first and the block chain (field 5) is freed last. The block pointer is then cleared so
+		// that a second call does not free it again.
+		PlexFreeDataChain(*(CPlex**)((nint)a + 5 * sizeof(void*)));
+		*(nint*)((nint)a + 5 * sizeof(void*)) = 0;
 	}
 
 	internal unsafe static void _StringList_RemoveAll(bn* a)
 	{
-		bn.CNode* ptr = *(bn.CNode**)((nint)a + 4);
+		bn.CNode* ptr = *(bn.CNode**)((nint)a + sizeof(void*));
 		if (null != ptr)
 		{
 			do
 			{
-				// Each node's string at offset 8 must be destroyed before its block chain is
-				// freed, or the string's storage is never released.
-				DestroyString((ATL.o*)((nint)ptr + 8));
+				// Each node's string must be destroyed before its block chain is freed, or the
+				// string's storage is never released.
+				DestroyString((ATL.o*)((nint)ptr + 2 * sizeof(void*)));
 				ptr = *(bn.CNode**)ptr;
 			}
 			while (null != ptr);
 		}
 
-		*(int*)((nint)a + 12) = 0;
-		*(int*)((nint)a + 16) = 0;
-		*(int*)((nint)a + 8) = 0;
-		*(int*)((nint)a + 4) = 0;
-		PlexFreeDataChain(*(CPlex**)((nint)a + 20));
-		*(int*)((nint)a + 20) = 0;
+		*(nint*)((nint)a + 3 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + 4 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + 2 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + sizeof(void*)) = 0;
+		PlexFreeDataChain(*(CPlex**)((nint)a + 5 * sizeof(void*)));
+		*(nint*)((nint)a + 5 * sizeof(void*)) = 0;
 	}
 
 	internal unsafe static void _ItemList_RemoveAll(bp* a)
 	{
-		bp.CNode* ptr = *(bp.CNode**)((nint)a + 4);
+		bp.CNode* ptr = *(bp.CNode**)((nint)a + sizeof(void*));
 		if (null != ptr)
 		{
 			do
@@ -1084,12 +1122,12 @@ internal partial class GlobalFunctions
 			while (null != ptr);
 		}
 
-		*(int*)((nint)a + 12) = 0;
-		*(int*)((nint)a + 16) = 0;
-		*(int*)((nint)a + 8) = 0;
-		*(int*)((nint)a + 4) = 0;
-		PlexFreeDataChain(*(CPlex**)((nint)a + 20));
-		*(int*)((nint)a + 20) = 0;
+		*(nint*)((nint)a + 3 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + 4 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + 2 * sizeof(void*)) = 0;
+		*(nint*)((nint)a + sizeof(void*)) = 0;
+		PlexFreeDataChain(*(CPlex**)((nint)a + 5 * sizeof(void*)));
+		*(nint*)((nint)a + 5 * sizeof(void*)) = 0;
 	}
 
 	internal unsafe static void _SerializeElements(CArchive* ar, int* pElements, int nCount)
@@ -1767,7 +1805,7 @@ internal partial class GlobalFunctions
 	/// re-encoded after the append.
 	/// </summary>
 	[SecurityCritical]
-	internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
+	internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, void*** __ponexitend_e, void*** __ponexitbegin_e)
 	{
 		delegate*<void> registered = null;
 		if (func == null)
@@ -1781,35 +1819,35 @@ internal partial class GlobalFunctions
 			{
 				try
 				{
-					delegate*<void>* begin = (delegate*<void>*)DecodePointer((void*)*__ponexitbegin_e);
-					delegate*<void>* end = (delegate*<void>*)DecodePointer((void*)*__ponexitend_e);
+					void** begin = (void**)DecodePointer((void*)*__ponexitbegin_e);
+					void** end = (void**)DecodePointer((void*)*__ponexitend_e);
 					int used = (int)((nint)end - (nint)begin);
 					// Grows when the slot count minus one is below the used slot count
-					// ((end-begin)/4). With a size of 0 the unsigned subtraction wraps, so the
+					// ((end-begin)/slot size). With a size of 0 the unsigned subtraction wraps, so the
 					// list never grows at that size.
-					if ((*__pexit_list_size - 1U) < ((uint)used >> 2))
+					if ((*__pexit_list_size - 1U) < ((uint)used / (uint)sizeof(void*)))
 					{
 						try
 						{
-							// Grows by the current byte size, at most 2048 bytes more. For
-							// example, 32 slots is 128 bytes and becomes 256 bytes.
-							uint bytes = *__pexit_list_size * 4;
+							// Grows by the current byte size, at most 512 slots more. For
+							// example, 32 slots of 8 bytes is 256 bytes and becomes 512 bytes.
+							uint bytes = *__pexit_list_size * (uint)sizeof(void*);
 							uint increment;
-							if (bytes < 2048U)
+							if (bytes < 512U * (uint)sizeof(void*))
 							{
 								increment = bytes;
 							}
 							else
 							{
-								increment = 2048U;
+								increment = 512U * (uint)sizeof(void*);
 							}
 
 							IntPtr block = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new IntPtr((void*)begin), new IntPtr((int)(bytes + increment)));
 							// The used offset is recomputed against the new block because
 							// ReAllocHGlobal may move it, which leaves the old begin and end
 							// pointing at freed memory.
-							end = (delegate*<void>*)((nint)block.ToPointer() + used);
-							begin = (delegate*<void>*)block.ToPointer();
+							end = (void**)((nint)block.ToPointer() + used);
+							begin = (void**)block.ToPointer();
 							uint size = *__pexit_list_size;
 							uint growth;
 							// The recorded slot count grows by its own size, at most 512. For
@@ -1827,22 +1865,21 @@ internal partial class GlobalFunctions
 						}
 						catch (OutOfMemoryException)
 						{
-							// On out-of-memory, retries with room for just two more 4-byte slots
-							// and records 4 more in the size.
-							IntPtr block = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new IntPtr((void*)begin), new IntPtr((int)(*__pexit_list_size * 4 + 8)));
-							end = (delegate*<void>*)((nint)block.ToPointer() - (nint)begin + (nint)end);
-							begin = (delegate*<void>*)block.ToPointer();
+							// On out-of-memory, retries with room for just 4 more slots and
+							// records 4 more in the size.
+							IntPtr block = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new IntPtr((void*)begin), new IntPtr((int)((*__pexit_list_size + 4) * (uint)sizeof(void*))));
+							end = (void**)((nint)block.ToPointer() - (nint)begin + (nint)end);
+							begin = (void**)block.ToPointer();
 							*__pexit_list_size = *__pexit_list_size + 4;
 						}
 					}
 
 					*end = func;
-					// Advances by 4 bytes, so each slot is taken as 4 bytes wide. This layout
-					// assumes a 32-bit process.
-					end = (delegate*<void>*)((nint)end + 4);
+					// Advances by one slot, the size of a function pointer.
+					end = (void**)((nint)end + sizeof(void*));
 					registered = func;
-					*__ponexitbegin_e = (delegate*<void>*)EncodePointer((void*)begin);
-					*__ponexitend_e = (delegate*<void>*)EncodePointer((void*)end);
+					*__ponexitbegin_e = (void**)EncodePointer((void*)begin);
+					*__ponexitend_e = (void**)EncodePointer((void*)end);
 				}
 				catch (OutOfMemoryException)
 				{
@@ -1871,9 +1908,9 @@ internal partial class GlobalFunctions
 		int result = 0;
 		if (_InitializeLock())
 		{
-			// 128 bytes gives 32 slots of 4 bytes, which matches the size of 32 recorded below.
-			IntPtr value = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-			ph = (delegate*<void>*)EncodePointer(value.ToPointer());
+			// Room for 32 slots of a function pointer each, which matches the size of 32 recorded below.
+			IntPtr value = System.Runtime.InteropServices.Marshal.AllocHGlobal(32 * sizeof(void*));
+			ph = (void**)EncodePointer(value.ToPointer());
 			pi = ph;
 			pg = 32U;
 			result = 1;
@@ -1889,8 +1926,8 @@ internal partial class GlobalFunctions
 		// unallocated and later appends fail in _atexit_helper.
 		if (_InitializeLock())
 		{
-			IntPtr value = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(value.ToPointer());
+			IntPtr value = System.Runtime.InteropServices.Marshal.AllocHGlobal(32 * sizeof(void*));
+			__onexitbegin_app_domain = (void**)EncodePointer(value.ToPointer());
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32U;
 		}
