@@ -51,9 +51,10 @@ public unsafe class ListViewTests : FormTest
 		void* detached = G._CreateListViewItem(Ansi("two"));
 		G._AddSubItems(row, Ansi("1b"));
 		G._AddSubItems(row, Ansi("1c"), Ansi("1d"), Ansi("1e"), Ansi("1f"));
-		G._AddSubItems(detached, Ansi("2a"), Ansi("2b"), Ansi("2c"));
+		G._AddSubItems(detached, Ansi("2a"), Ansi("2b"));
+		G._AddSubItems(detached, Ansi("2c"), Ansi("2d"), Ansi("2e"));
 		Assert.Equal(new[] { "one", "1a", "1b", "1c", "1d", "1e", "1f" }, Texts(row));
-		Assert.Equal(new[] { "two", "2a", "2b", "2c" }, Texts(detached));
+		Assert.Equal(new[] { "two", "2a", "2b", "2c", "2d", "2e" }, Texts(detached));
 		AddRow(list, "three");
 		Assert.Equal(2, G._GetTotalRow(list));
 		Assert.Equal(1, G._GetItemIndex(G._FindItemWithText(list, Ansi("thr"))));
