@@ -105,7 +105,6 @@ public class AsyncForm : Form
 		if (m.Msg == 1025 && CanClose)
 		{
 			Close();
-			Application.ExitThread();
 			return;
 		}
 
