@@ -23,6 +23,7 @@ internal static unsafe class Program
 
 		G._SetCurSel(combo, 1);
 		void* list = Add(form, G._CreateListView(5U), 10, 70);
+		G._SetWidth(list, 200);
 		G._AddColumns(list, Ansi("Item"), 120, 0, Ansi("Count"), 60, 1);
 		NativeList row = new NativeList();
 		row.AddString("Apples");

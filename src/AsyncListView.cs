@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 /// <summary>
-/// A list view made for the host, whose columns and rows can be read and changed from any thread.
-/// When a maximum number of rows is set (above 0), adding a row past it drops the oldest rows.
+/// A list view made for the host, in details view, whose columns and rows can be read and changed
+/// from any thread. When a maximum number of rows is set (above 0), adding a row past it drops the
+/// oldest rows.
 /// </summary>
 public class AsyncListView : ListView
 {
@@ -32,6 +33,11 @@ public class AsyncListView : ListView
 	private delegate void SetFullRowSelectDelegate(bool value);
 
 	private delegate void SetSortingDelegate(SortOrder order);
+
+	public AsyncListView()
+	{
+		View = View.Details;
+	}
 
 	public void SetELHandle(uint handle)
 	{

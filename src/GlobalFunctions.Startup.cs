@@ -115,12 +115,6 @@ internal partial class GlobalFunctions
 		if (__native_startup_state == __enative_startup_state.__uninitialized)
 		{
 			__native_startup_state = __enative_startup_state.__initializing;
-			_RawDllMainInit();
-			fixed (PostDllMain* postDllMain = &__post_dll_main)
-			{
-				_PDM__ctor(postDllMain);
-			}
-
 			__native_startup_state = __enative_startup_state.__initialized;
 			pc = true;
 		}
@@ -131,6 +125,13 @@ internal partial class GlobalFunctions
 		_GcRootAssign((bs*)a, "The C++ module failed to load during process initialization.\n");
 		InitializedPerProcess = d.Progress.State.Started;
 		_initatexit_m();
+		// The native module is attached once the process exit list exists, so its detaches can go on it.
+		_RawDllMainInit();
+		fixed (PostDllMain* postDllMain = &__post_dll_main)
+		{
+			_PDM__ctor(postDllMain);
+		}
+
 		__onexitinit_app_domain();
 		ow = true;
 		ox = true;
@@ -173,7 +174,7 @@ internal partial class GlobalFunctions
 	}
 
 	/// <summary>
-	/// Process exit: detaches the native module that the native step attached.
+	/// Process exit: detaches the native module that the per-process step attached.
 	/// </summary>
 	internal unsafe static void rl()
 	{

@@ -18,7 +18,9 @@ public unsafe class ListViewTests : FormTest
 		G._AddColumns(list, Ansi("l"), 30, 0, Ansi("m"), 40, 1, Ansi("n"), 50, 2, Ansi("o"), 60, 0);
 		G._AddColumns(list, Ansi("p"), 30, 0, Ansi("q"), 40, 1, Ansi("r"), 50, 2, Ansi("s"), 60, 0, Ansi("t"), 70, 1);
 		Assert.Equal(20, G._GetColumn(list));
-		ColumnHeader column = ((ListView)GlobalHandle.@get(list)).Columns[7];
+		ListView view = (ListView)GlobalHandle.@get(list);
+		Assert.Equal(View.Details, view.View);
+		ColumnHeader column = view.Columns[7];
 		Assert.Equal("h", column.Text);
 		Assert.Equal(40, column.Width);
 		Assert.Equal(HorizontalAlignment.Right, column.TextAlign);

@@ -17,7 +17,11 @@ public unsafe class ModuleTests
 		Assert.Equal(1, G.Initialized);
 		Assert.Equal(1, G.oz);
 		Assert.Equal(d.Progress.State.Finished, G.InitializedPerAppDomain);
-		Assert.True(G.ph != null);
+		// The process exit list holds the native detaches, RawDllMain's first, so they run in reverse.
+		void** first = (void**)G.DecodePointer(G.ph);
+		Assert.Equal(2, (void**)G.DecodePointer(G.pi) - first);
+		Assert.True(first[0] == (delegate*<void>)&G._RawDllMainExit);
+		Assert.True(first[1] == (delegate*<void>)&G.rl);
 		Assert.True(G.__onexitbegin_app_domain != null);
 		Assert.Contains(new EventHandler(G._DomainUnload), d.ModuleUninitializer._ModuleUninitializer.ToArray());
 	}
