@@ -40,7 +40,6 @@ typedef struct CArchive
 
 static pthread_mutex_t native_locks[NATIVE_LOCK_KINDS];
 static pthread_once_t native_locks_once = PTHREAD_ONCE_INIT;
-static int dll_attached;
 
 CString *ConstructString(CString *str)
 {
@@ -140,17 +139,12 @@ void delete(void *pointer)
 	free(pointer);
 }
 
-/* The module's DllMain calls: reason 1 attaches the module, reason 0 detaches it. */
+/*
+ * The module's DllMain calls (reason 1 attaches, reason 0 detaches): this stand-in keeps no
+ * per-module state, so each call succeeds.
+ */
 int RawDllMain(void *hInstance, unsigned int reason, void *reserved)
 {
-	if (reason == 1)
-	{
-		dll_attached++;
-	}
-	else if (reason == 0)
-	{
-		dll_attached--;
-	}
 	return 1;
 }
 
