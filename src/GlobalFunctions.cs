@@ -1652,8 +1652,8 @@ internal partial class GlobalFunctions
 	[SecuritySafeCritical, DebuggerStepThrough]
 	internal unsafe static bs* _GcRootCtor(bs* a)
 	{
-		// Allocates an empty GCHandle whose value is stored in the first field. The later
-		// accessors read that field back as a 32-bit int.
+		// Allocates an empty GCHandle whose value is stored in the first field, where the later
+		// accessors read it back.
 		IntPtr handle = (IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
 		*(void**)a = handle.ToPointer();
 		return a;
@@ -1662,17 +1662,16 @@ internal partial class GlobalFunctions
 	[DebuggerStepThrough, SecurityCritical]
 	internal unsafe static void _GcRootDtor(bs* a)
 	{
-		IntPtr value = new IntPtr(*(int*)a);
-		// The first field is read back as a 32-bit int, which assumes a 32-bit pointer size.
+		IntPtr value = new IntPtr(*(void**)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)value;
 		gCHandle.Free();
-		*(int*)a = 0;
+		*(void**)a = null;
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
 	internal unsafe static bs* _GcRootAssign(bs* a, string errorMessage)
 	{
-		IntPtr value = new IntPtr(*(int*)a);
+		IntPtr value = new IntPtr(*(void**)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)value;
 		gCHandle.Target = errorMessage;
 		return a;
@@ -1681,7 +1680,7 @@ internal partial class GlobalFunctions
 	[SecuritySafeCritical]
 	internal unsafe static string _GcRootGet(bs* a)
 	{
-		IntPtr value = new IntPtr(*(int*)a);
+		IntPtr value = new IntPtr(*(void**)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)value;
 		return (string)gCHandle.Target;
 	}

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using G = GlobalFunctions;
@@ -17,8 +18,8 @@ public unsafe class ControlTests : FormTest
 		Assert.Equal("Go", Take(G._GetText(button)));
 		G._SetWidth(button, 120);
 		G._SetHeight(button, 40);
-		Assert.Equal(120, G._GetWidth(button));
-		Assert.Equal(40, G._GetHeight(button));
+		// Under Mono, a late X configure event can briefly restore the old size before the new one.
+		Assert.True(SpinWait.SpinUntil(() => G._GetWidth(button) == 120 && G._GetHeight(button) == 40, 10000));
 		G._CL_Control_MoveWindowTo(button, 15, 25);
 		Assert.Equal(new Point(15, 25), ((Control)GlobalHandle.@get(button)).Location);
 		G._SetDockStyle(button, 1);
