@@ -6,4 +6,6 @@ cd "$(dirname "$0")"
 dotnet build tests/FormsBridge.Tests.csproj
 dotnet build example/FormsBridge.Example.csproj
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+# Mono's X input method support is not safe with a form on each thread, so the tests turn it off.
+export MONO_WINFORMS_XIM_STYLE=disabled
 xvfb-run -a sh -c "openbox & mono '$runner' tests/bin/Debug/net48/FormsBridge.Tests.dll -noshadow -parallel none"

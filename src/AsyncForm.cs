@@ -22,6 +22,8 @@ public class AsyncForm : Form
 
 	private delegate void SetWindowStateDelegate(FormWindowState state);
 
+	private delegate FormWindowState GetWindowStateDelegate();
+
 	/// <summary>
 	/// Must run on the form's own thread: the window is created there, and exceptions raised on
 	/// that thread are kept for GetException.
@@ -98,6 +100,31 @@ public class AsyncForm : Form
 		{
 			WindowState = state;
 		}
+	}
+
+	/// <summary>
+	/// The window state, read on the form's own thread, where the window system reports its changes.
+	/// </summary>
+	public new FormWindowState WindowState
+	{
+		get
+		{
+			if (InvokeRequired)
+			{
+				return (FormWindowState)Invoke(new GetWindowStateDelegate(GetWindowState));
+			}
+
+			return base.WindowState;
+		}
+		set
+		{
+			base.WindowState = value;
+		}
+	}
+
+	private FormWindowState GetWindowState()
+	{
+		return WindowState;
 	}
 
 	protected override void WndProc(ref Message m)
